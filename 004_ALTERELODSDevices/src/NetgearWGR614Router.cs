@@ -114,8 +114,9 @@ namespace ALTEREL.ODSDevices
 					tempString = tempRespStream.ReadToEnd();
 					tempRespStream.Close();
 
-					// Logout runs right after the status read and on the same connection group, so
-					// the sign-in is not left open.
+					// Logout runs right after the status read, on the status page's host and the same
+					// connection group, so the sign-in is not left open.
+					_LogoutPageURL = new Uri(new Uri(StatusPageURL), "/logout.htm").ToString();
 					tempWebReq = WebRequest.Create(_LogoutPageURL);
 					tempWebReq.ConnectionGroupName = "ODSCheckGroup";
 					if (Username != "")

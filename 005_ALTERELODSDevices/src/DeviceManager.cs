@@ -57,7 +57,7 @@ namespace ALTEREL.ODSDevices
 								IODSDevice device = Activator.CreateInstance(type) as IODSDevice;								
 
 								// Remove the path information from the file loaded.
-								string filename = deviceFiles[i].Substring(1 + deviceFiles[i].LastIndexOf("\\"));
+								string filename = Path.GetFileName(deviceFiles[i]);
 
 								// Store the device in the devices available Hashtable.
 								devicesAvailable.Add(device.Name(), filename);

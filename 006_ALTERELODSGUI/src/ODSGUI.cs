@@ -1344,7 +1344,7 @@ namespace ALTEREL.ODSGUI
 				xml.SetNode("//LogLevel", SelectedLogLevel);
 				xml.SetNode("//CurrentDevice", _CurrentDeviceName);
 				xml.SetNode("//CurrentDeviceDLL", _CurrentDeviceDLL);
-				xml.SetNode("//CurrentDeviceStatusURL", _CurrentDeviceStatusURL);
+				xml.SetNode("//CurrentDeviceStatusURL", tbxStatusPageURL.Text.Trim());
 				xml.SetNode("//CurrentDeviceUsername", tbxDeviceUsername.Text.Trim());
 				xml.SetNode("//CurrentDevicePassword", tbxDevicePassword.Text.Trim());
 				xml.SetNode("//CurrentDeviceDomain", tbxDeviceDomain.Text.Trim());
@@ -1430,8 +1430,9 @@ namespace ALTEREL.ODSGUI
 		/// </summary>
 		private void FillIPTextbox()
 		{
-            // Credentials typed on the Device tab are pushed to the device before each lookup, so
-            // unsaved edits take effect immediately.
+            // The status page URL and credentials typed on the Device tab are pushed to the device
+            // before each lookup, so unsaved edits take effect immediately.
+            currentdevice.StatusPageURL = tbxStatusPageURL.Text;
             currentdevice.Username = tbxDeviceUsername.Text;
 			currentdevice.Password = tbxDevicePassword.Text;
 			currentdevice.Domain = tbxDeviceDomain.Text;

@@ -51,6 +51,15 @@ namespace ALTEREL.XMLSettings
 
         public void DeleteNode(string XMLSettingNode)
         {
+            try {
+
+                // Like ClearNode, a path that matches no node fails quietly; the removal stays in
+                // memory until WriteToFile is called.
+                XmlNode objNode = xmlDoc.SelectSingleNode(XMLSettingNode);
+                objNode.ParentNode.RemoveChild(objNode);
+
+            } catch {
+            }
         }
 
         public Boolean ClearNode(string XMLSettingNode)

@@ -1,0 +1,62 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.Win32;
+using ALTEREL.ODSDevices;
+using ALTEREL.ODSService;
+using ALTEREL.ODSWrapper;
+using Xunit;
+
+namespace ALTEREL.ODSTests
+{
+	/// <summary>
+	/// The service's job: ODSAutoUpdate finds settings.xml through the installer's registry value
+	/// (kept under the MONO_REGISTRY_PATH that the test command sets) and polls every 200 ms.
+	/// </summary>
+	public class ServiceTests
+	{
+		private static ODSAutoUpdate StartService(params string[] nodeValues)
+		{
+			Registry.LocalMachine.CreateSubKey("Software\\Fabrikam Sites").SetValue("TargetDir", Install.Folder);
+			Install.Reset(new[] { "PollInterval", "200" }.Concat(nodeValues).ToArray());
+			ODSAutoUpdate service = new ODSAutoUpdate();
+			service.Start();
+			return service;
+		}
+
+		private static int Count(string eventText)
+		{
+			return Regex.Matches(Install.Log(), Regex.Escape(eventText)).Count;
+		}
+
+		[Fact]
+		public void ServiceUpdatesTheHostsARecordToTheCurrentAddress()
+		{
+			ODSServer.Server server = new ODSServer.Server(0, "alice", "secret");
+			server.Start();
+			string address = DeviceManager.LoadDevice("LocalPC.dll").CurrentIP();
+			ODSAutoUpdate service = StartService("Server", "127.0.0.1", "Port", server.Port.ToString(), "Host", "home.example.test", "Username", "alice", "Password", "secret");
+
+			Assert.True(Install.WaitFor(() => Count(" - 204 - Information : The ODS Service updated home.example.test record to " + address) > 0));
+			service.Stop();
+
+			ODS ods = new ODS();
+			ods.Connection("127.0.0.1", server.Port);
+			ods.Login("alice", "secret");
+			Assert.Contains("110-home.example.test A " + address, ods.ListRR());
+			server.Stop();
+		}
+
+		[Theory]
+		[InlineData("CurrentDeviceDLL", "", " - 205 - Error : Device not set!", 1)]
+		[InlineData("CurrentDeviceDLL", "Symantec100Router.dll", " - 215 - Error : Service failed to load the device Status URL", 1)]
+		[InlineData("CurrentDeviceDLL", "LocalPC.dll", " - 201 - Error : The ODS Service failed to update", 2)]
+		public void ServiceLogsWhatStopsTheUpdate(string node, string value, string eventText, int ticks)
+		{
+			// Port 1 on this machine refuses the connection, as an unreachable ODS server does.
+			ODSAutoUpdate service = StartService("Port", "1", node, value);
+
+			Assert.True(Install.WaitFor(() => Count(eventText) >= ticks));
+			service.Stop();
+		}
+	}
+}
