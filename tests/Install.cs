@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using ALTEREL.ODSWrapper;
 using ALTEREL.XMLSettings;
 using Xunit;
 
@@ -72,6 +73,17 @@ namespace ALTEREL.ODSTests
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 			return port;
+		}
+
+		/// <summary>
+		/// The records that the stand-in server holds for alice, as LISTRR lists them.
+		/// </summary>
+		public static string Records(ODSServer.Server server)
+		{
+			ODS ods = new ODS();
+			ods.Connection("127.0.0.1", server.Port);
+			ods.Login("alice", "secret");
+			return ods.ListRR();
 		}
 
 		public static object Get(object target, string field)

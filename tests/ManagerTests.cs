@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using ALTEREL.ODSDevices;
-using ALTEREL.ODSWrapper;
 using Xunit;
 
 namespace ALTEREL.ODSTests
@@ -65,10 +64,7 @@ namespace ALTEREL.ODSTests
 				Assert.Contains("110-home.example.test A " + address, information);
 			}
 
-			ODS ods = new ODS();
-			ods.Connection("127.0.0.1", server.Port);
-			ods.Login("alice", "secret");
-			Assert.Contains("home.example.test A " + address, ods.ListRR());
+			Assert.Contains("110-home.example.test A " + address, Install.Records(server));
 			server.Stop();
 		}
 
@@ -77,19 +73,21 @@ namespace ALTEREL.ODSTests
 		{
 			Install.Reset();
 			using (RouterPages router = new RouterPages())
-			using (ALTEREL.ODSGUI.ODSGUI manager = OpenManager())
 			{
-				Install.Call(manager, "FillIPTextbox");
-				Assert.Equal(DeviceManager.LoadDevice("LocalPC.dll").CurrentIP(), Text(manager, "tbxLastIP"));
+				using (ALTEREL.ODSGUI.ODSGUI manager = OpenManager())
+				{
+					Install.Call(manager, "FillIPTextbox");
+					Assert.Equal(DeviceManager.LoadDevice("LocalPC.dll").CurrentIP(), Text(manager, "tbxLastIP"));
 
-				((ComboBox)Install.Get(manager, "ddlDevice")).SelectedItem = "SOHO Router";
-				((Control)Install.Get(manager, "tbxStatusPageURL")).Text = router.Url + "status.htm";
-				Install.Call(manager, "FillIPTextbox");
-				Assert.Equal("203.0.113.10", Text(manager, "tbxLastIP"));
+					((ComboBox)Install.Get(manager, "ddlDevice")).SelectedItem = "Symantec 100 Router";
+					((Control)Install.Get(manager, "tbxStatusPageURL")).Text = router.Url + "amms/status.html";
+					Install.Call(manager, "FillIPTextbox");
+					Assert.Equal("203.0.113.30", Text(manager, "tbxLastIP"));
+				}
+
+				Assert.Equal("Symantec100Router.dll", Install.Setting("CurrentDeviceDLL"));
+				Assert.Equal(router.Url + "amms/status.html", Install.Setting("CurrentDeviceStatusURL"));
 			}
-
-			Assert.Equal("SOHORouter.dll", Install.Setting("CurrentDeviceDLL"));
-			Assert.EndsWith("/status.htm", Install.Setting("CurrentDeviceStatusURL"));
 		}
 	}
 }

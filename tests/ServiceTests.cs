@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using ALTEREL.ODSDevices;
 using ALTEREL.ODSService;
-using ALTEREL.ODSWrapper;
 using Xunit;
 
 namespace ALTEREL.ODSTests
@@ -39,10 +38,7 @@ namespace ALTEREL.ODSTests
 			Assert.True(Install.WaitFor(() => Count(" - 204 - Information : The ODS Service updated home.example.test record to " + address) > 0));
 			service.Stop();
 
-			ODS ods = new ODS();
-			ods.Connection("127.0.0.1", server.Port);
-			ods.Login("alice", "secret");
-			Assert.Contains("110-home.example.test A " + address, ods.ListRR());
+			Assert.Contains("110-home.example.test A " + address, Install.Records(server));
 			server.Stop();
 		}
 
