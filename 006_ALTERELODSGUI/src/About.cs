@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 
 namespace ALTEREL.ODSGUI
@@ -48,7 +47,6 @@ namespace ALTEREL.ODSGUI
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(88, 72);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(88, 23);
