@@ -22,6 +22,16 @@ namespace ALTEREL.ODSTests
 			return ((Control)Install.Get(manager, box)).Text;
 		}
 
+		/// <summary>
+		/// Clicks a button whose work runs on a background thread, and pumps the form's messages
+		/// until the status text is back to Ready.
+		/// </summary>
+		private static void Click(object manager, string handler)
+		{
+			Install.Call(manager, handler, null, null);
+			Assert.True(Install.WaitFor(delegate { Application.DoEvents(); return ((StatusBarPanel)Install.Get(manager, "pnlFeedback")).Text == "Ready."; }));
+		}
+
 		[Fact]
 		public void LoadFillsTheTabsAndSaveWritesThemBack()
 		{
@@ -56,8 +66,8 @@ namespace ALTEREL.ODSTests
 			string address = DeviceManager.LoadDevice("LocalPC.dll").CurrentIP();
 			using (ALTEREL.ODSGUI.ODSGUI manager = OpenManager())
 			{
-				Install.Call(manager, "UpdateDNSNow");
-				Install.Call(manager, "ShowDNS");
+				Click(manager, "btnUpdateDNSNow_Click");
+				Click(manager, "btnShowDNS_Click");
 
 				string information = Text(manager, "rtbInformation");
 				Assert.Contains("795 Record added: home.example.test A " + address, information);
@@ -76,12 +86,12 @@ namespace ALTEREL.ODSTests
 			{
 				using (ALTEREL.ODSGUI.ODSGUI manager = OpenManager())
 				{
-					Install.Call(manager, "FillIPTextbox");
+					Click(manager, "btnRefreshIP_Click");
 					Assert.Equal(DeviceManager.LoadDevice("LocalPC.dll").CurrentIP(), Text(manager, "tbxLastIP"));
 
 					((ComboBox)Install.Get(manager, "ddlDevice")).SelectedItem = "Symantec 100 Router";
 					((Control)Install.Get(manager, "tbxStatusPageURL")).Text = router.Url + "amms/status.html";
-					Install.Call(manager, "FillIPTextbox");
+					Click(manager, "btnRefreshIP_Click");
 					Assert.Equal("203.0.113.30", Text(manager, "tbxLastIP"));
 				}
 

@@ -1367,25 +1367,25 @@ namespace ALTEREL.ODSGUI
             if (currentip != "")
             {
                 ODS ods = new ODS();
-                pnlFeedback.Text = "Please Wait...contacting server";
+                SetFeedback("Please Wait...contacting server");
                 // This is a fresh ODS instance, so the check guards against a constructor that may
                 // already connect.
                 if (!ods.IsConnected)
                 {
                     ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim()));
                 }
-                pnlFeedback.Text = "Please Wait...authenticating";
-                rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Login(tbxUsername.Text.Trim(), _ProtPassword);
-                rtbInformation.Text = rtbInformation.Text + Environment.NewLine + "Updating A Type Record " + tbxHost.Text.Trim() + " A " + currentip + "...";
-                pnlFeedback.Text = "Please Wait...updating records";
-                rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.UpdateARecord(tbxHost.Text.Trim(), currentip);
-                rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Disconnect();
+                SetFeedback("Please Wait...authenticating");
+                AddInformation(ods.Login(tbxUsername.Text.Trim(), _ProtPassword));
+                AddInformation("Updating A Type Record " + tbxHost.Text.Trim() + " A " + currentip + "...");
+                SetFeedback("Please Wait...updating records");
+                AddInformation(ods.UpdateARecord(tbxHost.Text.Trim(), currentip));
+                AddInformation(ods.Disconnect());
             }
             else
             {
-                rtbInformation.Text = rtbInformation.Text + Environment.NewLine + "Error: Could not retrieve current IP address.";
+                AddInformation("Error: Could not retrieve current IP address.");
             }
-            pnlFeedback.Text = "Ready.";
+            SetFeedback("Ready.");
         }
 		/// <summary>
 		/// ShowDNS
@@ -1400,15 +1400,15 @@ namespace ALTEREL.ODSGUI
 			{
 				if (!ods.IsConnected) 
 				{
-					rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim()));
+					AddInformation(ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim())));
 				}		
-                pnlFeedback.Text = "Please Wait...authenticating";
-				rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Login(tbxUsername.Text.Trim(), _ProtPassword);
-                pnlFeedback.Text = "Please Wait...accessing list";
-				rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.ListRR();
-				rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Disconnect();
+                SetFeedback("Please Wait...authenticating");
+				AddInformation(ods.Login(tbxUsername.Text.Trim(), _ProtPassword));
+                SetFeedback("Please Wait...accessing list");
+				AddInformation(ods.ListRR());
+				AddInformation(ods.Disconnect());
 			}            
-			pnlFeedback.Text = "Ready.";
+			SetFeedback("Ready.");
 		}
         /// <summary>
 		/// ClearDNSRecords
@@ -1417,13 +1417,13 @@ namespace ALTEREL.ODSGUI
         {
             ODS ods = new ODS();
             // The A record named in the host box is deleted after login. No confirmation is asked.
-            rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim()));
-            pnlFeedback.Text = "Please Wait...authenticating";
-            rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Login(tbxUsername.Text.Trim(), _ProtPassword);
-            pnlFeedback.Text = "Please Wait...deleting records";
-            rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.DeleteARecord(tbxHost.Text.Trim());
-            rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Disconnect();
-            pnlFeedback.Text = "Ready.";
+            AddInformation(ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim())));
+            SetFeedback("Please Wait...authenticating");
+            AddInformation(ods.Login(tbxUsername.Text.Trim(), _ProtPassword));
+            SetFeedback("Please Wait...deleting records");
+            AddInformation(ods.DeleteARecord(tbxHost.Text.Trim()));
+            AddInformation(ods.Disconnect());
+            SetFeedback("Ready.");
         }
 		/// <summary>
 		/// FillIPTextbox
@@ -1436,8 +1436,23 @@ namespace ALTEREL.ODSGUI
             currentdevice.Username = tbxDeviceUsername.Text;
 			currentdevice.Password = tbxDevicePassword.Text;
 			currentdevice.Domain = tbxDeviceDomain.Text;
-			tbxLastIP.Text = currentdevice.CurrentIP();	
-			pnlFeedback.Text = "Ready.";
+			string currentip = currentdevice.CurrentIP();
+			Invoke(new MethodInvoker(delegate { tbxLastIP.Text = currentip; }));
+			SetFeedback("Ready.");
+		}
+		/// <summary>
+		/// Adds a line to the information window on the form's thread
+		/// </summary>
+		private void AddInformation(string text)
+		{
+			Invoke(new MethodInvoker(delegate { rtbInformation.Text = rtbInformation.Text + Environment.NewLine + text; }));
+		}
+		/// <summary>
+		/// Sets the status text on the form's thread
+		/// </summary>
+		private void SetFeedback(string text)
+		{
+			Invoke(new MethodInvoker(delegate { pnlFeedback.Text = text; }));
 		}
 		/// <summary>
 		/// Toggles info window
