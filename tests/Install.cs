@@ -34,7 +34,15 @@ namespace ALTEREL.ODSTests
 			Settings settings = new Settings(Folder, "settings.xml");
 			for (int i = 0; i < nodeValues.Length; i += 2)
 			{
-				Assert.True(settings.SetNode("//" + nodeValues[i], nodeValues[i + 1]));
+				// Passwords are stored encrypted, as ODS Manager saves them.
+				if (nodeValues[i].EndsWith("Password"))
+				{
+					Assert.True(settings.SetProtectedNode("//" + nodeValues[i], nodeValues[i + 1]));
+				}
+				else
+				{
+					Assert.True(settings.SetNode("//" + nodeValues[i], nodeValues[i + 1]));
+				}
 			}
 			settings.WriteToFile();
 			File.Delete(Path.Combine(Folder, "ODS.log"));

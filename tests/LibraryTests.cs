@@ -29,6 +29,20 @@ namespace ALTEREL.ODSTests
 		}
 
 		[Fact]
+		public void AMissingFileIsCreatedEmptyAndLoads()
+		{
+			string folder = Path.Combine(Install.Folder, "new");
+			if (Directory.Exists(folder))
+			{
+				Directory.Delete(folder, true);
+			}
+			Settings settings = new Settings(folder, "settings.xml");
+
+			Assert.True(settings.LoadFile());
+			Assert.Equal("", settings.LoadNode("//Port"));
+		}
+
+		[Fact]
 		public void DeleteNodeRemovesTheNode()
 		{
 			Install.Reset();
@@ -96,6 +110,24 @@ namespace ALTEREL.ODSTests
 				{
 					Assert.Equal("/logout.htm", router.Asked[1]);
 				}
+			}
+		}
+
+		[Theory]
+		[InlineData("SOHORouter.dll", "logout.htm")]
+		[InlineData("SOHORouter.dll", "short.htm")]
+		[InlineData("NetgearWGR614Router.dll", "logout.htm")]
+		[InlineData("NetgearWGR614Router.dll", "short.htm")]
+		[InlineData("Symantec100Router.dll", "logout.htm")]
+		[InlineData("Symantec100Router.dll", "short.htm")]
+		public void PageWithoutTheAddressGivesNoAddress(string dll, string page)
+		{
+			using (RouterPages router = new RouterPages())
+			{
+				IODSDevice device = DeviceManager.LoadDevice(dll);
+				device.StatusPageURL = router.Url + page;
+
+				Assert.Equal("0.0.0.0", device.CurrentIP());
 			}
 		}
 

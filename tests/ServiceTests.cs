@@ -43,6 +43,27 @@ namespace ALTEREL.ODSTests
 		}
 
 		[Theory]
+		[InlineData("SOHORouter.dll", "secret")]
+		[InlineData("NoSuchDevice.dll", "secret")]
+		[InlineData("LocalPC.dll", "guess")]
+		public void ServiceAddsNoRecordWithoutAnAddressOrALogin(string device, string password)
+		{
+			ODSServer.Server server = new ODSServer.Server(0, "alice", "secret");
+			server.Start();
+			// Polls a second apart, so that the router's first request ends before the next tick;
+			// the last address sent differs from any that the device could give.
+			ODSAutoUpdate service = StartService("Server", "127.0.0.1", "Port", server.Port.ToString(), "Host", "home.example.test", "Username", "alice", "Password", password,
+				"CurrentDeviceDLL", device, "CurrentDeviceStatusURL", "http://127.0.0.1:" + Install.FreePort() + "/status.htm", "PollInterval", "1000", "LastIP", "198.51.100.1");
+
+			Assert.True(Install.WaitFor(() => Count(" - 201 - Error : The ODS Service failed to update home.example.test") > 0));
+			service.Stop();
+
+			Assert.DoesNotContain(" - 204 - ", Install.Log());
+			Assert.Equal("110 0 record(s)", Install.Records(server));
+			server.Stop();
+		}
+
+		[Theory]
 		[InlineData("CurrentDeviceDLL", "", " - 205 - Error : Device not set!", 1)]
 		[InlineData("CurrentDeviceDLL", "Symantec100Router.dll", " - 215 - Error : Service failed to load the device Status URL", 1)]
 		[InlineData("CurrentDeviceDLL", "LocalPC.dll", " - 201 - Error : The ODS Service failed to update", 2)]

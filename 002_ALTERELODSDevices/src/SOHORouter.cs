@@ -28,7 +28,7 @@ public string Name()
 
 public string CurrentIP()
 {
-    // Returned as-is when the URL is empty or the request fails before ret is reassigned.
+    // Returned when the URL is empty or the address cannot be read from the status page.
     string ret = "0.0.0.0";
     string readStream = "";
     string possibleIP = "";
@@ -41,21 +41,32 @@ public string CurrentIP()
             WebRequest webRequest = WebRequest.Create(StatusPageURL);
             WebResponse siteResponse = webRequest.GetResponse();
             StreamReader txtReader = new StreamReader(siteResponse.GetResponseStream());
-            readStream = txtReader.ReadToEnd();
-            txtReader.Close();
-            siteResponse.Close();
+            try
+            {
+                readStream = txtReader.ReadToEnd();
+            }
+            finally
+            {
+                txtReader.Close();
+                siteResponse.Close();
+            }
 
             ret = readStream;
 
             searchIndex = readStream.IndexOf("IP Address");
             // Drops everything up to 32 characters past the start of "IP Address", so the address
-            // must begin exactly there; if the label is missing, IndexOf gives -1 and 31
-            // characters are removed instead.
+            // must begin exactly there. A page too short for that throws, and the catch below
+            // returns 0.0.0.0.
             readStream = readStream.Remove(0, searchIndex+32);
             possibleIP = readStream.Substring(0, 15);
 
             Regex Regexp = new Regex(@"(\d{1,3}\.\d{1,3}\.\d{1,3}.\d{1,3}).*");
-            // If the regex does not match, the 15 raw characters are returned unchanged.
+            // A page without the label, or without an address at the offset, is no status page
+            // this router can read.
+            if (searchIndex < 0 || !Regexp.IsMatch(possibleIP))
+            {
+                throw new FormatException("No IP address on the status page.");
+            }
             ret = Regexp.Replace(possibleIP, "$1");
         }
         else
@@ -65,6 +76,7 @@ public string CurrentIP()
     }
     catch
     {
+        ret = "0.0.0.0";
         DevicesException e = new DevicesException("SOHO Router Error : Could not retrieve IP using method CurrentIP() from " + StatusPageURL, "error", 300);
     }
 

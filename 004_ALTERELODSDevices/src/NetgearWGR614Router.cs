@@ -111,8 +111,14 @@ namespace ALTEREL.ODSDevices
 					
 					WebResponse tempWebResp = tempWebReq.GetResponse();
 					StreamReader tempRespStream = new StreamReader(tempWebResp.GetResponseStream());
-					tempString = tempRespStream.ReadToEnd();
-					tempRespStream.Close();
+					try
+					{
+						tempString = tempRespStream.ReadToEnd();
+					}
+					finally
+					{
+						tempRespStream.Close();
+					}
 
 					// Logout runs right after the status read, on the status page's host and the same
 					// connection group, so the sign-in is not left open.
@@ -131,14 +137,19 @@ namespace ALTEREL.ODSDevices
 					tempIP = tempString;
 					tempIndex = tempString.IndexOf("IP Address");
 					// Drops everything up to the "IP Address" label plus a fixed 34 characters,
-					// which assumes the address starts at that offset. If the label is missing,
-					// IndexOf gives -1 and 33 characters are removed from the start instead.
+					// which assumes the address starts at that offset. A page too short for that
+					// throws, and the catch below returns 0.0.0.0.
 					tempString = tempString.Remove(0, tempIndex + 34);
 					tempIPString = tempString.Substring(0,15);
 
 					// Capture group 1 keeps only the address, dropping whatever follows it in the
-					// 15-character slice.
+					// 15-character slice. A page without the label, or without an address at the
+					// offset, goes to the catch instead.
 					Regex regex = new Regex(@"(\d{1,3}\.\d{1,3}\.\d{1,3}.\d{1,3}).*");
+					if (tempIndex < 0 || !regex.IsMatch(tempIPString))
+					{
+						throw new FormatException("No IP address on the status page.");
+					}
 					if (tempIPString.Length <= 16)
 					{
 						tempIP = regex.Replace(tempIPString, "$1");
@@ -152,7 +163,8 @@ namespace ALTEREL.ODSDevices
 			catch(Exception e) 
 			{
 				// Any failure, including a failed logout, ends here and the method returns
-				// whatever tempIP held at that point.
+				// 0.0.0.0, no address.
+				tempIP = "0.0.0.0";
 				new DevicesException("Netgear WGR614 Router Error : Could not retrieve IP using method CurrentIP() from " + StatusPageURL + Environment.NewLine + e.Message, "error", 300);
 			}
 

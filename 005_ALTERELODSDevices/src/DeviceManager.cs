@@ -50,8 +50,9 @@ namespace ALTEREL.ODSDevices
 						Type[] typeArray = dll.GetTypes();
 						foreach (Type type in typeArray)
 						{							
-							// Check to see if the Device implements the desired interface...
-							if (type.GetInterface(typeof(IODSDevice).FullName) != null) 
+							// Check to see if the Device implements the desired interface; an abstract
+							// class can't be created and is no device.
+							if (type.GetInterface(typeof(IODSDevice).FullName) != null && !type.IsAbstract) 
 							{
 								// Create an instance of the device
 								IODSDevice device = Activator.CreateInstance(type) as IODSDevice;								
@@ -59,8 +60,12 @@ namespace ALTEREL.ODSDevices
 								// Remove the path information from the file loaded.
 								string filename = Path.GetFileName(deviceFiles[i]);
 
-								// Store the device in the devices available Hashtable.
-								devicesAvailable.Add(device.Name(), filename);
+								// Store the device in the devices available Hashtable; the first
+								// device found under a name keeps it.
+								if (!devicesAvailable.ContainsKey(device.Name()))
+								{
+									devicesAvailable.Add(device.Name(), filename);
+								}
 							}
 						}
 					}
@@ -101,7 +106,7 @@ namespace ALTEREL.ODSDevices
 				foreach (Type type in typeArray)
 				{                    
 					// Check to see if the Device implements the desired interface...
-					if (type.GetInterface(typeof(IODSDevice).FullName) != null) 
+					if (type.GetInterface(typeof(IODSDevice).FullName) != null && !type.IsAbstract) 
 					{
 						// Create an instance of the device
 						device = Activator.CreateInstance(type) as IODSDevice;

@@ -59,6 +59,7 @@ namespace ALTEREL.ODSGUI
         private string _CurrentDevicePassword;
         private string _CurrentDeviceDomain;
         private int _FullFormHeight;
+        private bool _SettingsLoaded = false;
         private Icon _runningIcon;
         private Icon _stoppedIcon;
         private Icon _pausedIcon;
@@ -186,10 +187,11 @@ namespace ALTEREL.ODSGUI
 
         protected override void Dispose( bool disposing )
         {
-			if( disposing )
+			if( disposing && _SettingsLoaded )
 			{
-				// Settings are written whenever the form is disposed with disposing true. This
-				// covers the Exit menu, closing the window, and the Dispose calls in LoadSettings.
+				// Settings are written whenever the form is disposed with disposing true, once
+				// settings.xml has loaded in full. This covers the Exit menu and closing the window;
+				// the Dispose calls in LoadSettings after a failed load leave the file as it is.
 				SaveSettings();
 			}
             base.Dispose( disposing );
@@ -1035,11 +1037,21 @@ namespace ALTEREL.ODSGUI
                     ODS ods = new ODS();
                     rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Connection(tbxServer.Text.Trim(), Convert.ToInt32(tbxPort.Text.Trim()));
                     // This logs in with the stored password, not the new one. The stored value is
-                    // replaced only after the change request has been sent.
+                    // replaced only when the server answers 235, password changed; otherwise the
+                    // boxes are cleared so that saving keeps the stored password too.
                     rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Login(tbxUsername.Text.Trim(), _ProtPassword);
-                    rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.ChangePassword(tbxPassword.Text.Trim(), tbxConfirmPassword.Text.Trim());
+                    string reply = ods.ChangePassword(tbxPassword.Text.Trim(), tbxConfirmPassword.Text.Trim());
+                    rtbInformation.Text = rtbInformation.Text + Environment.NewLine + reply;
                     rtbInformation.Text = rtbInformation.Text + Environment.NewLine + ods.Disconnect();
-                    _ProtPassword = tbxPassword.Text.ToString();
+                    if (reply.StartsWith("235"))
+                    {
+                        _ProtPassword = tbxPassword.Text.Trim();
+                    }
+                    else
+                    {
+                        tbxPassword.Clear();
+                        tbxConfirmPassword.Clear();
+                    }
                 }
                 else
                 {
@@ -1125,10 +1137,16 @@ namespace ALTEREL.ODSGUI
 		private void btnStart_Click(object sender, System.EventArgs e)
 		{
 			pnlFeedback.Text = "Starting ODS Service...Please Wait";
-			// WaitForStatus has no timeout here, so the click blocks until the service reports
-			// Running.
+			// The click waits up to ten seconds for the service to report Running; a service that
+			// fails to start or stops at once then shows its status below.
 			servicecontroller.Start();
-			servicecontroller.WaitForStatus(ServiceControllerStatus.Running);
+			try
+			{
+				servicecontroller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(10));
+			}
+			catch (System.ServiceProcess.TimeoutException)
+			{
+			}
 			rtbInformation.Text = rtbInformation.Text + Environment.NewLine + "ODS Service status : "+ servicecontroller.Status;
 			pnlFeedback.Text = "Ready.";
 			UpdateServiceIcon();
@@ -1214,9 +1232,8 @@ namespace ALTEREL.ODSGUI
 		private void menuContents_Click(object sender, System.EventArgs e)
 		{
 			System.Diagnostics.Process helpprocess=	new System.Diagnostics.Process();
-			// The help file is opened by relative name, so it resolves against the current working
-			// directory.
-			helpprocess.StartInfo.FileName = "ODSHelp.chm";
+			// The help file is opened from the install folder, whatever the working directory.
+			helpprocess.StartInfo.FileName = Application.StartupPath + "\\ODSHelp.chm";
 			helpprocess.Start();
 		}
 
@@ -1239,8 +1256,13 @@ namespace ALTEREL.ODSGUI
                 {
                     // Setting SelectedItem raises the selection handlers. Those load the device
                     // and overwrite the status URL and the cached device credentials with the
-                    // device's own values.
+                    // device's own values, so a stored status URL is put back in the box after.
+                    string storedURL = _CurrentDeviceStatusURL;
                     ddlDevice.SelectedItem = de.Key;
+                    if (storedURL != "")
+                    {
+                        tbxStatusPageURL.Text = storedURL;
+                    }
                 }
             }
 		}
@@ -1281,7 +1303,7 @@ namespace ALTEREL.ODSGUI
 					tbxLastIP.Text = xml.LoadNode("//LastIP");
 					tbxHost.Text = xml.LoadNode("//Host");					
 					tbxUsername.Text = xml.LoadNode("//Username");
-					_ProtPassword = xml.LoadNode("//Password");
+					_ProtPassword = xml.LoadProtectedNode("//Password");
 					tbxServer.Text = xml.LoadNode("//Server");
 					// Port is kept as text. Every server call parses it with Convert.ToInt32,
 					// which throws on blank or non-numeric input.
@@ -1296,16 +1318,18 @@ namespace ALTEREL.ODSGUI
 					_CurrentDeviceDLL = xml.LoadNode("//CurrentDeviceDLL");
 					_CurrentDeviceStatusURL = xml.LoadNode("//CurrentDeviceStatusURL");
 					tbxDeviceUsername.Text = xml.LoadNode("//CurrentDeviceUsername");
-					tbxDevicePassword.Text = xml.LoadNode("//CurrentDevicePassword");
+					tbxDevicePassword.Text = xml.LoadProtectedNode("//CurrentDevicePassword");
 					tbxDeviceDomain.Text = xml.LoadNode("//CurrentDeviceDomain");
 					// The stored flag is loaded negated on purpose. ODSGUI_Load then calls
 					// ShowHideInfoWindow, which flips it once more, so the saved value is the one
 					// in effect after startup. Stored "True" becomes false here and is toggled
 					// back to true.
 					_ShowInfoWindow = !Convert.ToBoolean(xml.LoadNode("//ShowInfoWindow"));
+					_SettingsLoaded = true;
 				}
 				catch
 				{
+					_SettingsLoaded = false;
 					MessageBox.Show("Error: Could not find all required node settings in settings.xml information file.\nPlease re-install the application.",  "Critical Error");
 					Dispose();
 				}
@@ -1335,7 +1359,7 @@ namespace ALTEREL.ODSGUI
 				xml.SetNode("//LastIP", tbxLastIP.Text.Trim());
 				xml.SetNode("//Host", tbxHost.Text.Trim());				
 				xml.SetNode("//Username", tbxUsername.Text.Trim());
-				xml.SetNode("//Password", _ProtPassword);
+				xml.SetProtectedNode("//Password", _ProtPassword);
 				xml.SetNode("//Server", tbxServer.Text.Trim());
 				xml.SetNode("//Port", tbxPort.Text.Trim());
 				xml.SetNode("//SSL", cbxSSL.Checked.ToString());
@@ -1346,7 +1370,7 @@ namespace ALTEREL.ODSGUI
 				xml.SetNode("//CurrentDeviceDLL", _CurrentDeviceDLL);
 				xml.SetNode("//CurrentDeviceStatusURL", tbxStatusPageURL.Text.Trim());
 				xml.SetNode("//CurrentDeviceUsername", tbxDeviceUsername.Text.Trim());
-				xml.SetNode("//CurrentDevicePassword", tbxDevicePassword.Text.Trim());
+				xml.SetProtectedNode("//CurrentDevicePassword", tbxDevicePassword.Text.Trim());
 				xml.SetNode("//CurrentDeviceDomain", tbxDeviceDomain.Text.Trim());
 				xml.SetNode("//ShowInfoWindow", _ShowInfoWindow.ToString());	
 				xml.WriteToFile();
@@ -1358,13 +1382,16 @@ namespace ALTEREL.ODSGUI
         private void UpdateDNSNow()
         {
             string currentip = "";
-            // An empty string from the device means no address was found. In that case nothing is
+            // With no device selected, or a device that found no address (0.0.0.0), nothing is
             // sent to the server.
-            currentip = currentdevice.CurrentIP();
+            if (currentdevice != null)
+            {
+                currentip = currentdevice.CurrentIP();
+            }
 
             // The A record for the host is updated only when an IP was obtained. The order is
             // connect, log in, update, disconnect.
-            if (currentip != "")
+            if (currentip != "" && currentip != "0.0.0.0")
             {
                 ODS ods = new ODS();
                 SetFeedback("Please Wait...contacting server");
@@ -1430,6 +1457,13 @@ namespace ALTEREL.ODSGUI
 		/// </summary>
 		private void FillIPTextbox()
 		{
+            // With no device selected there is no address to read.
+            if (currentdevice == null)
+            {
+                AddInformation("Error: Could not retrieve current IP address.");
+                SetFeedback("Ready.");
+                return;
+            }
             // The status page URL and credentials typed on the Device tab are pushed to the device
             // before each lookup, so unsaved edits take effect immediately.
             currentdevice.StatusPageURL = tbxStatusPageURL.Text;

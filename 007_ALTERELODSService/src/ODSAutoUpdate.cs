@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Timers;
 using Microsoft.Win32;
 using ALTEREL.ODSDevices;
@@ -159,7 +160,7 @@ namespace ALTEREL.ODSService
 			CurrentDevice = objSettings.LoadNode("//CurrentDeviceDLL");
 			CurrentDeviceStatusURL = objSettings.LoadNode("//CurrentDeviceStatusURL");
 			CurrentDeviceUsername = objSettings.LoadNode("//CurrentDeviceUsername");
-			CurrentDevicePassword = objSettings.LoadNode("//CurrentDevicePassword");
+			CurrentDevicePassword = objSettings.LoadProtectedNode("//CurrentDevicePassword");
 			CurrentDeviceDomain = objSettings.LoadNode("//CurrentDeviceDomain");
 				
 			if(CurrentDevice != "")
@@ -204,12 +205,26 @@ namespace ALTEREL.ODSService
 				// after a restart.
 				if(CurrentIP != _LastIP)
 				{
+								// No address from the device (empty when it failed to load,
+								// 0.0.0.0 when it found none) is never sent; the catch below logs
+								// the failed update.
+								IPAddress address;
+								if (!IPAddress.TryParse(CurrentIP, out address) || address.Equals(IPAddress.Any))
+								{
+									throw new FormatException("No IP address from the device.");
+								}
 								ODS objODSAPI = new ODS();
 								objODSAPI.Connection(_Server, _Port);
 								objODSAPI.Login(_Username, _Password);
-								objODSAPI.UpdateARecord(_Host, CurrentIP);
-								// _LastIP is set only after UpdateARecord returns. If the
-								// connection, login or update throws, the next tick tries again
+								// The server answers 795 when the record is added; any other
+								// reply, such as the one after a refused login, is a failed update.
+								if (!objODSAPI.UpdateARecord(_Host, CurrentIP).StartsWith("795"))
+								{
+									objODSAPI.Disconnect();
+									throw new InvalidOperationException("The ODS server did not add the record.");
+								}
+								// _LastIP is set only after the record is added. If the
+								// connection, login or update fails, the next tick tries again
 								// with the same address.
 								_LastIP = CurrentIP;
 								objODSAPI.Disconnect();
@@ -248,12 +263,12 @@ namespace ALTEREL.ODSService
 				LastIP = objSettings.LoadNode("//LastIP");
 				Host = objSettings.LoadNode("//Host");
 				Username = objSettings.LoadNode("//Username");
-				Password = objSettings.LoadNode("//Password");
+				Password = objSettings.LoadProtectedNode("//Password");
 				Server = objSettings.LoadNode("//Server");
 				Port = Convert.ToInt32(objSettings.LoadNode("//Port"));
 				CurrentDeviceStatusURL = objSettings.LoadNode("//CurrentDeviceStatusURL");
 				CurrentDeviceUsername = objSettings.LoadNode("//CurrentDeviceUsername");
-				CurrentDevicePassword = objSettings.LoadNode("//CurrentDevicePassword");
+				CurrentDevicePassword = objSettings.LoadProtectedNode("//CurrentDevicePassword");
 				CurrentDeviceDomain = objSettings.LoadNode("//CurrentDeviceDomain");
 			}
 			catch
@@ -271,7 +286,9 @@ namespace ALTEREL.ODSService
 			// The key is opened under LocalMachine and must exist with a TargetDir value; both the
 			// settings file and this read depend on it.
 			keyApp = Registry.LocalMachine.OpenSubKey("Software\\Fabrikam Sites");
-			return keyApp.GetValue("TargetDir").ToString();
+			string targetDir = keyApp.GetValue("TargetDir").ToString();
+			keyApp.Close();
+			return targetDir;
 		}
 	}
 }

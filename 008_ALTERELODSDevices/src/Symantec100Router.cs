@@ -49,27 +49,35 @@ namespace ALTEREL.ODSDevices
                     System.Net.WebRequest myReq = System.Net.WebRequest.Create(StatusPageURL);
                     System.Net.WebResponse myResp = myReq.GetResponse();
                     System.IO.StreamReader sr = new System.IO.StreamReader(myResp.GetResponseStream());
-                    FullResponse = sr.ReadToEnd();
-                    sr.Close();
-                    myResp.Close();
+                    try
+                    {
+                        FullResponse = sr.ReadToEnd();
+                    }
+                    finally
+                    {
+                        sr.Close();
+                        myResp.Close();
+                    }
 
                     CurrentIPAddress = FullResponse;
 
                     // trick is to find the IP address, not the WAN MAC address that follows it,
                     // hence the two steps below
                     StartPosOfIP = FullResponse.IndexOf("IP Address");
-                    // The skip is IndexOf plus 47 characters past the label. If the label is
-                    // absent, IndexOf gives -1 and 46 characters are removed from the start
-                    // instead; a short page makes Remove throw, and the catch then returns the
-                    // whole page.
+                    // The skip is IndexOf plus 47 characters past the label. A short page makes
+                    // Remove throw, and the catch then returns 0.0.0.0.
                     FullResponse = FullResponse.Remove(0, StartPosOfIP + 32 + 15);
 
                     CutResponse = FullResponse.Substring(0,15);
 
                     Regex RegexIP = new Regex(@"(\d{1,3}\.\d{1,3}\.\d{1,3}.\d{1,3}).*");
 
-                    // Replace keeps only the captured address; if nothing matches, the 15 raw
-                    // characters are returned unchanged.
+                    // Replace keeps only the captured address. A page without the label, or
+                    // without an address at the offset, goes to the catch instead.
+                    if (StartPosOfIP < 0 || !RegexIP.IsMatch(CutResponse))
+                    {
+                        throw new FormatException("No IP address on the status page.");
+                    }
                     CurrentIPAddress = RegexIP.Replace(CutResponse, "$1");
                 }
                 else
@@ -79,8 +87,9 @@ namespace ALTEREL.ODSDevices
             }
             catch
             {
-                // As above, nothing is thrown here; callers must check the returned text
-                // themselves.
+                // As above, nothing is thrown here: the error is logged and callers get 0.0.0.0,
+                // no address.
+                CurrentIPAddress = "0.0.0.0";
                 new ODSDevices.DevicesException("Symantec 100 Router Error : Could not retrieve IP using method CurrentIP() from " + StatusPageURL, "error",300);
             }
 

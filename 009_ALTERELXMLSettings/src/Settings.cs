@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Xml;
 
 namespace ALTEREL.XMLSettings
@@ -113,6 +115,38 @@ namespace ALTEREL.XMLSettings
         }
 
 
+        /// <summary>
+        /// Sets a node to a password, encrypted with this machine's data protection key so that
+        /// the file holds no plain text and every account on the machine (the service's too) can
+        /// read it back with LoadProtectedNode.
+        /// </summary>
+        public Boolean SetProtectedNode(string XMLSettingNode, string Value) {
+
+            try
+            {
+                return SetNode(XMLSettingNode, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Value), null, DataProtectionScope.LocalMachine)));
+            } catch {
+                return false;
+            }
+        }
+
+
+        /// <summary>
+        /// Reads a node written by SetProtectedNode. A value that was not encrypted, as in a file
+        /// written by hand, is returned as it stands.
+        /// </summary>
+        public string LoadProtectedNode(string XMLSettingNode) {
+
+            string value = LoadNode(XMLSettingNode);
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.LocalMachine));
+            } catch {
+                return value;
+            }
+        }
+
+
         public Boolean WriteToFile() {
 
             try
@@ -155,13 +189,14 @@ namespace ALTEREL.XMLSettings
             if (!System.IO.Directory.Exists(folderpath + "\\"))
                 System.IO.Directory.CreateDirectory(folderpath);
 
-            // An existing file is never overwritten; only a missing one gets the XML declaration.
+            // An existing file is never overwritten; only a missing one gets the XML declaration
+            // and an empty root element, so that it loads.
             if (!System.IO.File.Exists(folderpath + "\\" + filename))
             {
                 System.IO.StreamWriter objOutput = new System.IO.StreamWriter(folderpath + "\\" + filename, false);
                 try
                 {
-                    objOutput.Write("<?xml version=\"1.0\" encoding=\"utf-8\" ?>");
+                    objOutput.Write("<?xml version=\"1.0\" encoding=\"utf-8\" ?><settings />");
                 }
                 finally
                 {

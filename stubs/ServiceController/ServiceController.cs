@@ -20,6 +20,13 @@ namespace System.ServiceProcess
         Paused = 7
     }
 
+    public class TimeoutException : SystemException
+    {
+        public TimeoutException(string message) : base(message)
+        {
+        }
+    }
+
     public class ServiceController
     {
         private string _ServiceName;
@@ -75,6 +82,19 @@ namespace System.ServiceProcess
         {
             while (Status != desiredStatus)
             {
+                Thread.Sleep(250);
+            }
+        }
+
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            DateTime end = DateTime.Now + timeout;
+            while (Status != desiredStatus)
+            {
+                if (DateTime.Now > end)
+                {
+                    throw new TimeoutException("The service did not reach the " + desiredStatus + " status in time.");
+                }
                 Thread.Sleep(250);
             }
         }
