@@ -41,8 +41,8 @@ namespace ALTEREL.ODSGUI
         private System.Windows.Forms.Label lblCheckInterval;
         private System.Windows.Forms.RichTextBox rtbInformation;
         private bool _ShowInfoWindow = true;
-        private System.Windows.Forms.MenuItem menuItem2;
-        private System.Windows.Forms.MenuItem menuItem4;
+        private System.Windows.Forms.MenuItem menuClearInfo;
+        private System.Windows.Forms.MenuItem menuFileSeparator;
         private System.Windows.Forms.TextBox tbxPollInterval;
         private System.Windows.Forms.Label lblHostURL;
         private System.Windows.Forms.TextBox tbxHost;
@@ -77,7 +77,7 @@ namespace ALTEREL.ODSGUI
         private RadioButton rbnError;
         private TabPage tabDevice;
         private GroupBox gbDeviceSelection;
-        private Label label1;
+        private Label lblDevice;
         private ComboBox ddlDevice;
         private Label lblStatusPageUrl;
         private GroupBox gbOptional;
@@ -86,8 +86,8 @@ namespace ALTEREL.ODSGUI
         private TextBox tbxLastIP;
         private Label lblCurrentIP;
         private Button btnRefreshIP;
-        private MenuItem menuItem1;
-        private MenuItem menuItem5;
+        private MenuItem menuHelp;
+        private MenuItem menuHelpSeparator;
         private StatusBar statusBar1;
         private StatusBarPanel pnlFeedback;
         private MenuItem menuContents;
@@ -106,7 +106,7 @@ namespace ALTEREL.ODSGUI
         private Label lblDevicePassword;
         private TextBox tbxDeviceUsername;
         private TextBox tbxDevicePassword;
-        private Label label2;
+        private Label lblDeviceDomain;
         private TextBox tbxDeviceDomain;
         private Hashtable devices = DeviceManager.Devices();
         private System.ServiceProcess.ServiceController servicecontroller = new ServiceController();
@@ -210,14 +210,14 @@ namespace ALTEREL.ODSGUI
             this.menuFile = new System.Windows.Forms.MenuItem();
             this.menuLoadSettings = new System.Windows.Forms.MenuItem();
             this.menuSaveSettings = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
+            this.menuFileSeparator = new System.Windows.Forms.MenuItem();
             this.menuExit = new System.Windows.Forms.MenuItem();
             this.menuView = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.menuClearInfo = new System.Windows.Forms.MenuItem();
             this.menuHideInfoWindow = new System.Windows.Forms.MenuItem();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
+            this.menuHelp = new System.Windows.Forms.MenuItem();
             this.menuContents = new System.Windows.Forms.MenuItem();
-            this.menuItem5 = new System.Windows.Forms.MenuItem();
+            this.menuHelpSeparator = new System.Windows.Forms.MenuItem();
             this.menuAbout = new System.Windows.Forms.MenuItem();
             this.rtbInformation = new System.Windows.Forms.RichTextBox();
             this.gbInformation = new System.Windows.Forms.GroupBox();
@@ -244,7 +244,7 @@ namespace ALTEREL.ODSGUI
             this.btnRefreshIP = new System.Windows.Forms.Button();
             this.gbOptional = new System.Windows.Forms.GroupBox();
             this.tbxDeviceDomain = new System.Windows.Forms.TextBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lblDeviceDomain = new System.Windows.Forms.Label();
             this.tbxDevicePassword = new System.Windows.Forms.TextBox();
             this.tbxDeviceUsername = new System.Windows.Forms.TextBox();
             this.lblDevicePassword = new System.Windows.Forms.Label();
@@ -253,7 +253,7 @@ namespace ALTEREL.ODSGUI
             this.lblStatusPageUrl = new System.Windows.Forms.Label();
             this.gbDeviceSelection = new System.Windows.Forms.GroupBox();
             this.ddlDevice = new System.Windows.Forms.ComboBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lblDevice = new System.Windows.Forms.Label();
             this.tabODSServer = new System.Windows.Forms.TabPage();
             this.gbODSServerDetails = new System.Windows.Forms.GroupBox();
             this.lblServerName = new System.Windows.Forms.Label();
@@ -308,7 +308,7 @@ namespace ALTEREL.ODSGUI
             this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuFile,
             this.menuView,
-            this.menuItem1});
+            this.menuHelp});
             // 
             // menuFile
             // 
@@ -316,7 +316,7 @@ namespace ALTEREL.ODSGUI
             this.menuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuLoadSettings,
             this.menuSaveSettings,
-            this.menuItem4,
+            this.menuFileSeparator,
             this.menuExit});
             this.menuFile.Text = "&File";
             // 
@@ -332,30 +332,30 @@ namespace ALTEREL.ODSGUI
             this.menuSaveSettings.Text = "&Save Settings";
             this.menuSaveSettings.Click += new System.EventHandler(this.menuSaveSettings_Click);
             // 
-            // menuItem4
+            // menuFileSeparator
             // 
-            this.menuItem4.Index = 2;
-            this.menuItem4.Text = "-";
+            this.menuFileSeparator.Index = 2;
+            this.menuFileSeparator.Text = "-";
             // 
             // menuExit
             // 
             this.menuExit.Index = 3;
             this.menuExit.Text = "&Exit";
-            this.menuExit.Click += new System.EventHandler(this.menuItem2_Click_1);
+            this.menuExit.Click += new System.EventHandler(this.menuExit_Click);
             // 
             // menuView
             // 
             this.menuView.Index = 1;
             this.menuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem2,
+            this.menuClearInfo,
             this.menuHideInfoWindow});
             this.menuView.Text = "&View";
             // 
-            // menuItem2
+            // menuClearInfo
             // 
-            this.menuItem2.Index = 0;
-            this.menuItem2.Text = "&Clear Info Window";
-            this.menuItem2.Click += new System.EventHandler(this.menuClearInfo_Click);
+            this.menuClearInfo.Index = 0;
+            this.menuClearInfo.Text = "&Clear Info Window";
+            this.menuClearInfo.Click += new System.EventHandler(this.menuClearInfo_Click);
             // 
             // menuHideInfoWindow
             // 
@@ -363,14 +363,14 @@ namespace ALTEREL.ODSGUI
             this.menuHideInfoWindow.Text = "&Hide Info Window";
             this.menuHideInfoWindow.Click += new System.EventHandler(this.menuHideInfoWindow_Click);
             // 
-            // menuItem1
+            // menuHelp
             // 
-            this.menuItem1.Index = 2;
-            this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuHelp.Index = 2;
+            this.menuHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuContents,
-            this.menuItem5,
+            this.menuHelpSeparator,
             this.menuAbout});
-            this.menuItem1.Text = "&Help";
+            this.menuHelp.Text = "&Help";
             // 
             // menuContents
             // 
@@ -378,16 +378,16 @@ namespace ALTEREL.ODSGUI
             this.menuContents.Text = "&Contents";
             this.menuContents.Click += new System.EventHandler(this.menuContents_Click);
             // 
-            // menuItem5
+            // menuHelpSeparator
             // 
-            this.menuItem5.Index = 1;
-            this.menuItem5.Text = "-";
+            this.menuHelpSeparator.Index = 1;
+            this.menuHelpSeparator.Text = "-";
             // 
             // menuAbout
             // 
             this.menuAbout.Index = 2;
             this.menuAbout.Text = "&About";
-            this.menuAbout.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuAbout.Click += new System.EventHandler(this.menuAbout_Click);
             // 
             // rtbInformation
             // 
@@ -614,7 +614,7 @@ namespace ALTEREL.ODSGUI
             // gbOptional
             // 
             this.gbOptional.Controls.Add(this.tbxDeviceDomain);
-            this.gbOptional.Controls.Add(this.label2);
+            this.gbOptional.Controls.Add(this.lblDeviceDomain);
             this.gbOptional.Controls.Add(this.tbxDevicePassword);
             this.gbOptional.Controls.Add(this.tbxDeviceUsername);
             this.gbOptional.Controls.Add(this.lblDevicePassword);
@@ -636,13 +636,13 @@ namespace ALTEREL.ODSGUI
             this.tbxDeviceDomain.TabIndex = 7;
             this.tbxDeviceDomain.Text = "";
             // 
-            // label2
+            // lblDeviceDomain
             // 
-            this.label2.Location = new System.Drawing.Point(184, 40);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(48, 16);
-            this.label2.TabIndex = 6;
-            this.label2.Text = "Domain:";
+            this.lblDeviceDomain.Location = new System.Drawing.Point(184, 40);
+            this.lblDeviceDomain.Name = "lblDeviceDomain";
+            this.lblDeviceDomain.Size = new System.Drawing.Size(48, 16);
+            this.lblDeviceDomain.TabIndex = 6;
+            this.lblDeviceDomain.Text = "Domain:";
             // 
             // tbxDevicePassword
             // 
@@ -694,7 +694,7 @@ namespace ALTEREL.ODSGUI
             // gbDeviceSelection
             // 
             this.gbDeviceSelection.Controls.Add(this.ddlDevice);
-            this.gbDeviceSelection.Controls.Add(this.label1);
+            this.gbDeviceSelection.Controls.Add(this.lblDevice);
             this.gbDeviceSelection.Location = new System.Drawing.Point(8, 8);
             this.gbDeviceSelection.Name = "gbDeviceSelection";
             this.gbDeviceSelection.Size = new System.Drawing.Size(344, 40);
@@ -712,13 +712,13 @@ namespace ALTEREL.ODSGUI
             this.ddlDevice.SelectedValueChanged += new System.EventHandler(this.ddlDevice_SelectedValueChanged);
             this.ddlDevice.SelectedIndexChanged += new System.EventHandler(this.ddlDevice_SelectedIndexChanged);
             // 
-            // label1
+            // lblDevice
             // 
-            this.label1.Location = new System.Drawing.Point(8, 16);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(56, 16);
-            this.label1.TabIndex = 0;
-            this.label1.Text = "Device:";
+            this.lblDevice.Location = new System.Drawing.Point(8, 16);
+            this.lblDevice.Name = "lblDevice";
+            this.lblDevice.Size = new System.Drawing.Size(56, 16);
+            this.lblDevice.TabIndex = 0;
+            this.lblDevice.Text = "Device:";
             // 
             // tabODSServer
             // 
@@ -1013,14 +1013,15 @@ namespace ALTEREL.ODSGUI
             this.ResumeLayout(false);
 
         }
+        #endregion
 
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void menuAbout_Click(object sender, System.EventArgs e)
 		{
 			About about = new About();
 			about.Show();
 		}
 
-		private void menuItem2_Click_1(object sender, System.EventArgs e)
+		private void menuExit_Click(object sender, System.EventArgs e)
 		{
 			// Exit goes through Dispose, which saves settings before the form is torn down.
 			Dispose();	
@@ -1549,6 +1550,5 @@ namespace ALTEREL.ODSGUI
 				pnlServiceStatus.ToolTipText = "Service Status: Unknown";
 			}
 		}
-        #endregion
     }
 }
