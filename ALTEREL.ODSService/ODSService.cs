@@ -19,7 +19,7 @@ namespace ALTEREL.ODSService
 		/// <summary>
 		/// This is created with the service, but no settings are read until OnStart calls Start.
 		/// </summary>
-		private ODSAutoUpdate ODS = new ODSAutoUpdate();
+		private ODSAutoUpdate _AutoUpdate = new ODSAutoUpdate();
 		public ODSService()
 		{
 			InitializeComponent();
@@ -72,7 +72,7 @@ namespace ALTEREL.ODSService
 		{
 			// Start reads the registry and settings.xml before the first tick, so those must be in
 			// place when the service starts.
-			ODS.Start();
+			_AutoUpdate.Start();
 		}
  
 		/// <summary>
@@ -80,7 +80,7 @@ namespace ALTEREL.ODSService
 		/// </summary>
 		protected override void OnStop()
 		{
-			ODS.Stop();
+			_AutoUpdate.Stop();
 		}
 		
 	}

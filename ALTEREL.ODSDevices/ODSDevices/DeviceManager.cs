@@ -36,7 +36,7 @@ namespace ALTEREL.ODSDevices
 			{
 				// Get all the device dlls in the current directory            
 				string devicesDirectory = Application.StartupPath + "\\devices\\";
-				string[] deviceFiles = System.IO.Directory.GetFiles(devicesDirectory, "*.dll");;
+				string[] deviceFiles = System.IO.Directory.GetFiles(devicesDirectory, "*.dll");
 				for (int i=0; i<deviceFiles.Length; i++)
 				{
 					// A DLL that fails to load, list its types or create its device is skipped, so

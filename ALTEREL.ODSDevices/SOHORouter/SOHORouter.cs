@@ -71,13 +71,13 @@ public string CurrentIP()
         }
         else
         {
-            DevicesException e = new DevicesException("SOHO Router Error : Router status HTML page not set when trying to call method CurrentIP(). Router status page must be set first.", "error", 301);
+            new DevicesException("SOHO Router Error : Router status HTML page not set when trying to call method CurrentIP(). Router status page must be set first.", "error", 301);
         }
     }
     catch
     {
         ret = "0.0.0.0";
-        DevicesException e = new DevicesException("SOHO Router Error : Could not retrieve IP using method CurrentIP() from " + StatusPageURL, "error", 300);
+        new DevicesException("SOHO Router Error : Could not retrieve IP using method CurrentIP() from " + StatusPageURL, "error", 300);
     }
 
     return(ret);
